@@ -1,0 +1,101 @@
+using System;
+using System.IO;
+using System.Windows.Forms;
+using FacilFox;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace FacilFox.Tests
+{
+    public class ScriptTests : IDisposable
+    {
+        const string conexao = @"Provider=VFPOLEDB.1;Data Source=C:\facilfox\dados\facilfox.DBC";
+        readonly string pasta = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+        readonly CodeForm editor = new CodeForm();
+        frmScript janela;
+
+        public ScriptTests()
+        {
+            Environment.SetEnvironmentVariable("OLEDB_DRIVE_C", pasta);
+        }
+
+        public void Dispose()
+        {
+            janela?.Dispose();
+            editor.Dispose();
+            Directory.Delete(pasta, true);
+        }
+
+        void Incluir(params string[] descricoes)
+        {
+            foreach (string d in descricoes)
+                new clsScript().Incluir(d, "info " + d, "script " + d, conexao);
+        }
+
+        frmScript Abrir()
+        {
+            janela?.Dispose();
+            janela = new frmScript(editor);
+            janela.Show();
+            return janela;
+        }
+
+        T Campo<T>(string nome) where T : Control { return (T)janela.Controls[nome]; }
+
+        string[] Campos()
+        {
+            return new[] { Campo<TextBox>("txtDescricao").Text, Campo<TextBox>("txtInfo").Text, Campo<TextBox>("txtScript").Text };
+        }
+
+        [Fact]
+        public void AbreComListaOrdenadaEPrimeiroMostrado()
+        {
+            Incluir("b", "c", "a");
+            Abrir();
+            ListBox lista = Campo<ListBox>("lstDescricao");
+            Assert.Equal(3, lista.Items.Count);
+            Assert.Equal(new[] { "a", "b", "c" }, new[] { lista.GetItemText(lista.Items[0]), lista.GetItemText(lista.Items[1]), lista.GetItemText(lista.Items[2]) });
+            Assert.Equal(0, lista.SelectedIndex);
+            Assert.Equal(new[] { "a", "info a", "script a" }, Campos());
+        }
+
+        [Fact]
+        public void EscolherLinhaMostraOSnippet()
+        {
+            Incluir("b", "a");
+            Abrir();
+            Campo<ListBox>("lstDescricao").SelectedIndex = 1;
+            Assert.Equal(new[] { "b", "info b", "script b" }, Campos());
+        }
+
+        [Fact]
+        public void InserirPoeOSnippetNoTopoDoEditor()
+        {
+            Incluir("A");
+            editor.textEditor.Text = "B";
+            Abrir();
+            Campo<Button>("btnLancar").PerformClick();
+            Assert.Equal("script A\r\n\r\nB", editor.textEditor.Text);
+        }
+
+        [Fact]
+        public void PreencheFAparaEspacosENaoMudaSemLinha()
+        {
+            Incluir("a", "b");
+            Abrir();
+            janela.PreencheF("  b ");
+            Assert.Equal(new[] { "b", "info b", "script b" }, Campos());
+            janela.PreencheF("x");
+            Assert.Equal(new[] { "b", "info b", "script b" }, Campos());
+        }
+
+        [Fact]
+        public void TabelaVaziaAbreComListaVazia()
+        {
+            Abrir();
+            Assert.Empty(Campo<ListBox>("lstDescricao").Items);
+            Assert.Equal(new[] { "", "", "" }, Campos());
+        }
+    }
+}
