@@ -24,6 +24,8 @@ namespace FacilFox
         private TextBox txtScript;
         private TextBox txtInfo;
         private Button btnLancar;
+        private Button btnIncluir;
+        private Button btnSalvar;
         private Label label1;
         private Label lblDescricao;
         private TextBox txtDescricao;
@@ -248,6 +250,8 @@ namespace FacilFox
             this.txtScript = new System.Windows.Forms.TextBox();
             this.txtInfo = new System.Windows.Forms.TextBox();
             this.btnLancar = new System.Windows.Forms.Button();
+            this.btnIncluir = new System.Windows.Forms.Button();
+            this.btnSalvar = new System.Windows.Forms.Button();
             this.label1 = new System.Windows.Forms.Label();
             this.lblDescricao = new System.Windows.Forms.Label();
             this.txtDescricao = new System.Windows.Forms.TextBox();
@@ -269,7 +273,6 @@ namespace FacilFox
             this.txtScript.Location = new System.Drawing.Point(257, 3);
             this.txtScript.Multiline = true;
             this.txtScript.Name = "txtScript";
-            this.txtScript.ReadOnly = true;
             this.txtScript.ScrollBars = System.Windows.Forms.ScrollBars.Both;
             this.txtScript.Size = new System.Drawing.Size(394, 309);
             this.txtScript.TabIndex = 1;
@@ -281,7 +284,6 @@ namespace FacilFox
             this.txtInfo.Location = new System.Drawing.Point(257, 336);
             this.txtInfo.Multiline = true;
             this.txtInfo.Name = "txtInfo";
-            this.txtInfo.ReadOnly = true;
             this.txtInfo.ScrollBars = System.Windows.Forms.ScrollBars.Both;
             this.txtInfo.Size = new System.Drawing.Size(394, 114);
             this.txtInfo.TabIndex = 2;
@@ -295,6 +297,26 @@ namespace FacilFox
             this.btnLancar.Text = "&Inserir";
             this.btnLancar.UseVisualStyleBackColor = true;
             this.btnLancar.Click += new System.EventHandler(this.BtnLancar_Click);
+            // 
+            // btnIncluir
+            // 
+            this.btnIncluir.Location = new System.Drawing.Point(414, 454);
+            this.btnIncluir.Name = "btnIncluir";
+            this.btnIncluir.Size = new System.Drawing.Size(75, 23);
+            this.btnIncluir.TabIndex = 7;
+            this.btnIncluir.Text = "Incluir";
+            this.btnIncluir.UseVisualStyleBackColor = true;
+            this.btnIncluir.Click += new System.EventHandler(this.BtnIncluir_Click);
+            // 
+            // btnSalvar
+            // 
+            this.btnSalvar.Location = new System.Drawing.Point(495, 454);
+            this.btnSalvar.Name = "btnSalvar";
+            this.btnSalvar.Size = new System.Drawing.Size(75, 23);
+            this.btnSalvar.TabIndex = 8;
+            this.btnSalvar.Text = "Salvar";
+            this.btnSalvar.UseVisualStyleBackColor = true;
+            this.btnSalvar.Click += new System.EventHandler(this.BtnSalvar_Click);
             // 
             // label1
             // 
@@ -320,7 +342,6 @@ namespace FacilFox
             this.txtDescricao.ForeColor = System.Drawing.Color.Blue;
             this.txtDescricao.Location = new System.Drawing.Point(3, 20);
             this.txtDescricao.Name = "txtDescricao";
-            this.txtDescricao.ReadOnly = true;
             this.txtDescricao.Size = new System.Drawing.Size(248, 20);
             this.txtDescricao.TabIndex = 6;
             // 
@@ -333,6 +354,8 @@ namespace FacilFox
             this.Controls.Add(this.lblDescricao);
             this.Controls.Add(this.label1);
             this.Controls.Add(this.btnLancar);
+            this.Controls.Add(this.btnIncluir);
+            this.Controls.Add(this.btnSalvar);
             this.Controls.Add(this.txtInfo);
             this.Controls.Add(this.txtScript);
             this.Controls.Add(this.lstDescricao);

@@ -97,5 +97,85 @@ namespace FacilFox.Tests
             Assert.Empty(Campo<ListBox>("lstDescricao").Items);
             Assert.Equal(new[] { "", "", "" }, Campos());
         }
+        void Digitar(string descricao, string info, string script)
+        {
+            Campo<TextBox>("txtDescricao").Text = descricao;
+            Campo<TextBox>("txtInfo").Text = info;
+            Campo<TextBox>("txtScript").Text = script;
+        }
+
+        void Clicar(string botao) { Campo<Button>(botao).PerformClick(); }
+
+        [Fact]
+        public void IncluirGuardaONovoSnippet()
+        {
+            Incluir("b");
+            Abrir();
+            Clicar("btnIncluir");
+            Assert.Equal(new[] { "", "", "" }, Campos());
+            Digitar("a", "nova", "? 1");
+            Clicar("btnSalvar");
+            ListBox lista = Campo<ListBox>("lstDescricao");
+            Assert.Equal(2, lista.Items.Count);
+            lista.SelectedIndex = 1;
+            lista.SelectedIndex = 0;
+            Assert.Equal(new[] { "a", "nova", "? 1" }, Campos());
+        }
+
+        [Fact]
+        public void SalvarAtualizaOSnippetEscolhido()
+        {
+            Incluir("a", "b");
+            Abrir();
+            Campo<ListBox>("lstDescricao").SelectedIndex = 1;
+            Digitar("b", "outra", "? 2");
+            Clicar("btnSalvar");
+            Abrir();
+            Campo<ListBox>("lstDescricao").SelectedIndex = 1;
+            Assert.Equal(new[] { "b", "outra", "? 2" }, Campos());
+        }
+
+        [Fact]
+        public void SalvarComCampoVazioRecusa()
+        {
+            Incluir("a");
+            Abrir();
+            Clicar("btnIncluir");
+            Digitar("b", "info", "");
+            string titulo = null;
+            Timer relogio = new Timer { Interval = 100 };
+            relogio.Tick += (s, e) =>
+            {
+                foreach (Form f in Application.OpenForms)
+                    if (f != janela && f != editor) { titulo = f.Text; relogio.Stop(); f.Close(); break; }
+            };
+            relogio.Start();
+            Clicar("btnSalvar");
+            Assert.Equal("FacilFox", titulo);
+            Abrir();
+            Assert.Single(Campo<ListBox>("lstDescricao").Items);
+        }
+
+        [Fact]
+        public void DepoisDeSalvarOuEscolherSalvarAtualiza()
+        {
+            Incluir("a");
+            Abrir();
+            Clicar("btnIncluir");
+            Digitar("n", "1", "1");
+            Clicar("btnSalvar");
+            Digitar("a", "2", "2");
+            Clicar("btnSalvar");
+            Clicar("btnIncluir");
+            Campo<ListBox>("lstDescricao").SelectedIndex = 1;
+            Digitar("n", "3", "3");
+            Clicar("btnSalvar");
+            Abrir();
+            ListBox lista = Campo<ListBox>("lstDescricao");
+            Assert.Equal(2, lista.Items.Count);
+            Assert.Equal(new[] { "a", "2", "2" }, Campos());
+            lista.SelectedIndex = 1;
+            Assert.Equal(new[] { "n", "3", "3" }, Campos());
+        }
     }
 }
