@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Windows.Forms;
-using FacilFox;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -33,12 +32,11 @@ namespace FacilFox.Tests
                 new clsScript().Incluir(d, "info " + d, "script " + d, conexao);
         }
 
-        frmScript Abrir()
+        void Abrir()
         {
             janela?.Dispose();
             janela = new frmScript(editor);
             janela.Show();
-            return janela;
         }
 
         T Campo<T>(string nome) where T : Control { return (T)janela.Controls[nome]; }
@@ -113,13 +111,12 @@ namespace FacilFox.Tests
             Abrir();
             Clicar("btnIncluir");
             Assert.Equal(new[] { "", "", "" }, Campos());
-            Digitar("a", "nova", "? 1");
+            Digitar("c", "nova", "? 1");
             Clicar("btnSalvar");
             ListBox lista = Campo<ListBox>("lstDescricao");
             Assert.Equal(2, lista.Items.Count);
             lista.SelectedIndex = 1;
-            lista.SelectedIndex = 0;
-            Assert.Equal(new[] { "a", "nova", "? 1" }, Campos());
+            Assert.Equal(new[] { "c", "nova", "? 1" }, Campos());
         }
 
         [Fact]
