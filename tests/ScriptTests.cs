@@ -46,6 +46,15 @@ namespace FacilFox.Tests
             return new[] { Campo<TextBox>("txtDescricao").Text, Campo<TextBox>("txtInfo").Text, Campo<TextBox>("txtScript").Text };
         }
 
+        void Digitar(string descricao, string info, string script)
+        {
+            Campo<TextBox>("txtDescricao").Text = descricao;
+            Campo<TextBox>("txtInfo").Text = info;
+            Campo<TextBox>("txtScript").Text = script;
+        }
+
+        void Clicar(string botao) { Campo<Button>(botao).PerformClick(); }
+
         [Fact]
         public void AbreComListaOrdenadaEPrimeiroMostrado()
         {
@@ -73,7 +82,7 @@ namespace FacilFox.Tests
             Incluir("A");
             editor.textEditor.Text = "B";
             Abrir();
-            Campo<Button>("btnLancar").PerformClick();
+            Clicar("btnLancar");
             Assert.Equal("script A\r\n\r\nB", editor.textEditor.Text);
         }
 
@@ -95,14 +104,6 @@ namespace FacilFox.Tests
             Assert.Empty(Campo<ListBox>("lstDescricao").Items);
             Assert.Equal(new[] { "", "", "" }, Campos());
         }
-        void Digitar(string descricao, string info, string script)
-        {
-            Campo<TextBox>("txtDescricao").Text = descricao;
-            Campo<TextBox>("txtInfo").Text = info;
-            Campo<TextBox>("txtScript").Text = script;
-        }
-
-        void Clicar(string botao) { Campo<Button>(botao).PerformClick(); }
 
         [Fact]
         public void IncluirGuardaONovoSnippet()
