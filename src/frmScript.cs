@@ -49,27 +49,30 @@ namespace FacilFox
 
             try
             {
-                OleDbConnection objConn = new OleDbConnection(conexao);
+                using (OleDbConnection objConn = new OleDbConnection(conexao))
+                {
+                    string sql = "Select codigo,descricao,info,script from script order by descricao";
 
-                string sql = "Select codigo,descricao,info,script from script order by descricao";
+                    DataSet ds = new DataSet();
 
-                DataSet ds = new DataSet();
+                    using (OleDbDataAdapter da = new OleDbDataAdapter(sql, objConn))
+                    {
+                        objConn.Open();
+                        da.Fill(ds, "Script");
+                        objConn.Close();
+                    }
 
-                OleDbDataAdapter da = new OleDbDataAdapter(sql, objConn);
-                objConn.Open();
-                da.Fill(ds, "Script");
-                objConn.Close();
-
-                ListBox cbo = lstDescricao;
-                cbo.DisplayMember = "descricao";
-                // The description is also the value, so the details lookup matches on descricao.
-                // With duplicate descriptions only the first row returned is shown.
-                cbo.ValueMember = "descricao";
-                cbo.DataSource = ds.Tables["Script"].DefaultView;
-                // Selecting the first row fills the detail fields. On an empty table they keep
-                // their previous text.
-                if (cbo.Items.Count > 0)
-                    cbo.SelectedIndex = 0;
+                    ListBox cbo = lstDescricao;
+                    cbo.DisplayMember = "descricao";
+                    // The description is also the value, so the details lookup matches on descricao.
+                    // With duplicate descriptions only the first row returned is shown.
+                    cbo.ValueMember = "descricao";
+                    cbo.DataSource = ds.Tables["Script"].DefaultView;
+                    // Selecting the first row fills the detail fields. On an empty table they keep
+                    // their previous text.
+                    if (cbo.Items.Count > 0)
+                        cbo.SelectedIndex = 0;
+                }
             }
             catch (OleDbException ex)
             {
@@ -92,28 +95,34 @@ namespace FacilFox
             idCodigo = idCodigo.Trim();
             try
             {
-                OleDbConnection objConn = new OleDbConnection(conexao);
-                string sql = "Select * from Script where descricao = ?";
-                DataSet objDataSet = new DataSet();
-                OleDbDataReader LeituraTabela = null;
-                OleDbCommand Comando = null;
-                Comando = new OleDbCommand(sql, objConn);
-                // OLE DB parameters are positional, so the "?" name is only a placeholder and the
-                // order of Add calls must follow the placeholders.
-                Comando.Parameters.AddWithValue("?", idCodigo);
-                objConn.Open();
-                LeituraTabela = Comando.ExecuteReader();
-                // If no row matches, the fields keep their previous contents.
-                if (LeituraTabela.Read())
+                using (OleDbConnection objConn = new OleDbConnection(conexao))
                 {
-                    txtDescricao.Text = LeituraTabela["descricao"].ToString();
-                    txtInfo.Text = LeituraTabela["info"].ToString();
-                    txtScript.Text = LeituraTabela["script"].ToString();
+                    string sql = "Select * from Script where descricao = ?";
+                    DataSet objDataSet = new DataSet();
+                    OleDbDataReader LeituraTabela = null;
+                    OleDbCommand Comando = null;
+                    using (Comando = new OleDbCommand(sql, objConn))
+                    {
+                        // OLE DB parameters are positional, so the "?" name is only a placeholder and the
+                        // order of Add calls must follow the placeholders.
+                        Comando.Parameters.AddWithValue("?", idCodigo);
+                        objConn.Open();
+                        using (LeituraTabela = Comando.ExecuteReader())
+                        {
+                            // If no row matches, the fields keep their previous contents.
+                            if (LeituraTabela.Read())
+                            {
+                                txtDescricao.Text = LeituraTabela["descricao"].ToString();
+                                txtInfo.Text = LeituraTabela["info"].ToString();
+                                txtScript.Text = LeituraTabela["script"].ToString();
+                            }
+                            LeituraTabela.Close();
+                        }
+                        objConn.Close();
+                        Comando.Dispose();
+                    }
+                    objConn.Dispose();
                 }
-                LeituraTabela.Close();
-                objConn.Close();
-                Comando.Dispose();
-                objConn.Dispose();
             }
             catch (OleDbException ex)
             {

@@ -69,7 +69,7 @@ namespace System.Data.OleDb
         public void AddWithValue(string nome, object valor) { comando.Parameters.Add(new SqliteParameter { Value = valor }); }
     }
 
-    public class OleDbDataReader
+    public class OleDbDataReader : IDisposable
     {
         private readonly DbDataReader leitor;
 
@@ -80,15 +80,19 @@ namespace System.Data.OleDb
         public object this[string coluna] { get { return leitor[coluna]; } }
 
         public void Close() { leitor.Close(); }
+
+        public void Dispose() { leitor.Dispose(); }
     }
 
-    public class OleDbDataAdapter
+    public class OleDbDataAdapter : IDisposable
     {
         private readonly SqliteDataAdapter adaptador;
 
         public OleDbDataAdapter(string sql, OleDbConnection conexao) { adaptador = new SqliteDataAdapter(sql, conexao.conexao); }
 
         public int Fill(DataSet dataSet, string tabela) { return adaptador.Fill(dataSet, tabela); }
+
+        public void Dispose() { adaptador.SelectCommand.Dispose(); adaptador.Dispose(); }
     }
 
     public class OleDbException : Exception

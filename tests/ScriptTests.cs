@@ -1,6 +1,9 @@
 using System;
 using System.IO;
+using System.Runtime.InteropServices;
+using System.Text;
 using System.Windows.Forms;
+using Mono.Data.Sqlite;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -55,6 +58,37 @@ namespace FacilFox.Tests
 
         void Clicar(string botao) { Campo<Button>(botao).PerformClick(); }
 
+        // Runs the action and closes the message box it shows; returns the box's caption.
+        string FecharMensagem(Action acao)
+        {
+            string titulo = null;
+            Timer relogio = new Timer { Interval = 100 };
+            relogio.Tick += (s, e) =>
+            {
+                foreach (Form f in Application.OpenForms)
+                    if (f != janela && f != editor) { titulo = f.Text; relogio.Stop(); f.Close(); break; }
+            };
+            relogio.Start();
+            acao();
+            return titulo;
+        }
+
+        [DllImport("libc")]
+        static extern int readlink(string caminho, byte[] destino, int tamanho);
+
+        // True while this process holds a file of the test's database open.
+        bool BaseAberta()
+        {
+            byte[] destino = new byte[4096];
+            foreach (string fd in Directory.GetFileSystemEntries("/proc/self/fd"))
+            {
+                int n = readlink(fd, destino, destino.Length);
+                if (n > 0 && Encoding.UTF8.GetString(destino, 0, n).StartsWith(pasta))
+                    return true;
+            }
+            return false;
+        }
+
         [Fact]
         public void AbreComListaOrdenadaEPrimeiroMostrado()
         {
@@ -95,6 +129,21 @@ namespace FacilFox.Tests
             Assert.Equal(new[] { "b", "info b", "script b" }, Campos());
             janela.PreencheF("x");
             Assert.Equal(new[] { "b", "info b", "script b" }, Campos());
+        }
+
+        [Fact]
+        public void PreencheFComFalhaFechaABase()
+        {
+            Incluir("a");
+            Abrir();
+            using (SqliteConnection c = new SqliteConnection("Data Source=" + Path.Combine(pasta, "facilfox", "dados", "facilfox.DBC")))
+            using (SqliteCommand cmd = new SqliteCommand("Alter table script rename column info to nota", c))
+            {
+                c.Open();
+                cmd.ExecuteNonQuery();
+            }
+            Assert.NotNull(FecharMensagem(() => janela.PreencheF("a")));
+            Assert.False(BaseAberta());
         }
 
         [Fact]
@@ -140,16 +189,7 @@ namespace FacilFox.Tests
             Abrir();
             Clicar("btnIncluir");
             Digitar("b", "info", "");
-            string titulo = null;
-            Timer relogio = new Timer { Interval = 100 };
-            relogio.Tick += (s, e) =>
-            {
-                foreach (Form f in Application.OpenForms)
-                    if (f != janela && f != editor) { titulo = f.Text; relogio.Stop(); f.Close(); break; }
-            };
-            relogio.Start();
-            Clicar("btnSalvar");
-            Assert.Equal("FacilFox", titulo);
+            Assert.Equal("FacilFox", FecharMensagem(() => Clicar("btnSalvar")));
             Abrir();
             Assert.Single(Campo<ListBox>("lstDescricao").Items);
         }
