@@ -40,10 +40,10 @@ namespace FacilFox
 
         private void FrmScript_Load(object sender, EventArgs e)
         {
-            MontaScript1();
+            MontaScript();
         }
 
-        private void MontaScript1()
+        private void MontaScript()
         {
             clsScript cDados = new clsScript();
 
@@ -177,7 +177,7 @@ namespace FacilFox
 
 
                 // The list is rebound so the new snippet appears in it.
-                MontaScript1();
+                MontaScript();
             }
             catch (Exception erro)
             {
