@@ -45,8 +45,6 @@ namespace FacilFox
 
         private void MontaScript()
         {
-            clsScript cDados = new clsScript();
-
             try
             {
                 using (OleDbConnection objConn = new OleDbConnection(conexao))
@@ -62,16 +60,15 @@ namespace FacilFox
                         objConn.Close();
                     }
 
-                    ListBox cbo = lstDescricao;
-                    cbo.DisplayMember = "descricao";
+                    lstDescricao.DisplayMember = "descricao";
                     // The description is also the value, so the details lookup matches on descricao.
                     // With duplicate descriptions only the first row returned is shown.
-                    cbo.ValueMember = "descricao";
-                    cbo.DataSource = ds.Tables["Script"].DefaultView;
+                    lstDescricao.ValueMember = "descricao";
+                    lstDescricao.DataSource = ds.Tables["Script"].DefaultView;
                     // Selecting the first row fills the detail fields. On an empty table they keep
                     // their previous text.
-                    if (cbo.Items.Count > 0)
-                        cbo.SelectedIndex = 0;
+                    if (lstDescricao.Items.Count > 0)
+                        lstDescricao.SelectedIndex = 0;
                 }
             }
             catch (OleDbException ex)
@@ -98,7 +95,6 @@ namespace FacilFox
                 using (OleDbConnection objConn = new OleDbConnection(conexao))
                 {
                     string sql = "Select * from Script where descricao = ?";
-                    DataSet objDataSet = new DataSet();
                     OleDbDataReader LeituraTabela = null;
                     OleDbCommand Comando = null;
                     using (Comando = new OleDbCommand(sql, objConn))
