@@ -86,10 +86,10 @@ namespace FacilFox
 
         }
 
-        public void PreencheF(string idCodigo)
+        public void PreencheF(string descricao)
         {
             // Surrounding spaces are removed so the match uses only the text itself.
-            idCodigo = idCodigo.Trim();
+            descricao = descricao.Trim();
             try
             {
                 using (OleDbConnection objConn = new OleDbConnection(conexao))
@@ -101,7 +101,7 @@ namespace FacilFox
                     {
                         // OLE DB parameters are positional, so the "?" name is only a placeholder and the
                         // order of Add calls must follow the placeholders.
-                        Comando.Parameters.AddWithValue("?", idCodigo);
+                        Comando.Parameters.AddWithValue("?", descricao);
                         objConn.Open();
                         using (LeituraTabela = Comando.ExecuteReader())
                         {
