@@ -235,8 +235,7 @@ namespace FacilFox
             // The editor text must be read before it is overwritten. For example, snippet "A" over
             // editor text "B" gives "A\r\n\r\nB".
             string c1 = instanciaDoForm1.textEditor.Text;
-            string c2 = txtScript.Text.ToString();
-            instanciaDoForm1.textEditor.Text = c2;
+            instanciaDoForm1.textEditor.Text = txtScript.Text;
             instanciaDoForm1.textEditor.Text = instanciaDoForm1.textEditor.Text + "\r\n\r\n" + c1;
         }
 
