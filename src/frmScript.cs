@@ -234,9 +234,9 @@ namespace FacilFox
         {
             // The editor text must be read before it is overwritten. For example, snippet "A" over
             // editor text "B" gives "A\r\n\r\nB".
-            string c1 = instanciaDoForm1.textEditor.Text;
+            string textoDoEditor = instanciaDoForm1.textEditor.Text;
             instanciaDoForm1.textEditor.Text = txtScript.Text;
-            instanciaDoForm1.textEditor.Text = instanciaDoForm1.textEditor.Text + "\r\n\r\n" + c1;
+            instanciaDoForm1.textEditor.Text = instanciaDoForm1.textEditor.Text + "\r\n\r\n" + textoDoEditor;
         }
 
         protected override void Dispose(bool disposing)
